@@ -3,14 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
-using iRB = Innovative.Rules.BarcodeZone;
-using irN = Innovative.Rules.Neural;
-using irA = Innovative.Rules.Akf;
-
-using iRC = Innovative.Rules.Common;
-using iRCB = Innovative.Rules.Common.BarcodeEnums;
-using iRCP = Innovative.Rules.Common.PDFEnums;
-using iRCO = Innovative.Rules.Common.OcrEnums;
 using System.Diagnostics;
 
 namespace RecognizePagesAndFields.Rul {

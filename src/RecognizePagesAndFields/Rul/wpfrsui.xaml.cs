@@ -38,6 +38,16 @@ namespace RecognizePagesAndFields.Rul
 		public List<string> _OMRBackgroundTypes;
     	private bool bOMRLoading = false;
 
+    	/// <summary>
+    	/// The level a WpfSettingsControl writes to: dcoSetup for ruleset-wide keys, otherwise the
+    	/// DCO level whose current node name suffixes the key.
+    	/// </summary>
+    	internal enum DCOLevels {
+    		dcoSetup = -1,
+    		dcoPage = (int)DCOType.DCO_Page,
+    		dcoField = (int)DCOType.DCO_Field,
+    	}
+
 		private void BindSettingsToControls() {
     		SettingsControls =
     			new WpfSettingsControl[] {
