@@ -19,13 +19,36 @@ namespace RecognizePagesAndFields.Tests
         public override bool CanCloseRS() { return true; }
     }
 
-    public class RulesetBaseTests
+    public class RulesetBaseTests : IDisposable
     {
+        readonly string folder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
+
+        public RulesetBaseTests() { Directory.CreateDirectory(folder); }
+
+        public void Dispose() { Directory.Delete(folder, true); }
+
+        TestRuleset NewRuleset()
+        {
+            var rs = new TestRuleset();
+            rs.Set("ConfigBase", folder);
+            return rs;
+        }
+
         [Fact]
         public void Dispatch()
         {
-            var rs = new TestRuleset();
+            var rs = NewRuleset();
             Assert.Equal("P,F", rs.Get("ObjectTypes"));
+        }
+
+        [Fact]
+        public void NullIsStoredAsEmpty()
+        {
+            var rs = NewRuleset();
+            rs.AppData("RuleOpen", "B");
+            rs.AppData<string>("RuleOpen", null);
+            Assert.Equal("", rs.AppString("RuleOpen"));
+            Assert.Equal("", NewRuleset().AppString("RuleOpen"));
         }
     }
 }

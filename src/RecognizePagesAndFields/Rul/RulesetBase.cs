@@ -258,16 +258,17 @@ namespace RecognizePagesAndFields.Rul
         }
 
         /// <summary>
-        /// Adds the key if it is absent and saves the file on every call. A null Value throws at
-        /// ToString.
+        /// Adds the key if it is absent and saves the file on every call. A null Value is stored
+        /// as "".
         /// </summary>
         internal void AppData<T>(string settingName, T Value)
         {
             var cfgFile = cfg.AppSettings.Settings[settingName];
+            string strValue = Value == null ? "" : Value.ToString();
             if (cfgFile != null)
-                cfgFile.Value = Value.ToString();
+                cfgFile.Value = strValue;
             else
-                cfg.AppSettings.Settings.Add(settingName, Value.ToString());
+                cfg.AppSettings.Settings.Add(settingName, strValue);
             cfg.Save();
         }
 

@@ -151,7 +151,7 @@ namespace RecognizePagesAndFields.Rul {
             else if (TheControl is CheckBox) {
                 CheckBox checkBox = (System.Windows.Controls.CheckBox)TheControl;
                 // An inverted checkbox stores the opposite of its check state. An indeterminate
-                // (null) state is stored as null either way.
+                // (null) state is passed on as null either way, which AppData stores as "".
                 RS.AppData<bool?>(strKeyName, Alt != null && Alt is bool && false != (bool)Alt ? (checkBox.IsChecked == null ? null : (bool?)!checkBox.IsChecked.GetValueOrDefault()) : checkBox.IsChecked);
 
                 bool? bChecked = checkBox.IsChecked;
