@@ -307,9 +307,14 @@ namespace RecognizePagesAndFields.Rul
         public override int ShowRuleset()
         {
             Frame dlg = new Frame(this);
+            // While the dialog is open its panel is the ruleset's panel, so Save, Close, CanClose
+            // and the host's Set calls reach the panel the user sees.
+            wpfRSUI previousGUI = rulesetGUI;
+            rulesetGUI = dlg.rsui;
             // The WPF dialog returns bool?, so anything other than true, including null, maps to
             // Cancel.
             var result = dlg.ShowDialog();
+            rulesetGUI = previousGUI;
             if (result == true)
             {
                 return (int)DialogResult.OK;
@@ -350,11 +355,11 @@ namespace RecognizePagesAndFields.Rul
         }
 
         /// <summary>
-        /// This relies on the editor panel having been created through GetRulesetControl.
+        /// With no editor panel nothing is unsaved, so closing is allowed.
         /// </summary>
         public override bool CanCloseRS()
         {
-            return rulesetGUI.CanCloseRS();
+            return rulesetGUI == null || rulesetGUI.CanCloseRS();
         }
 
         /// <summary>

@@ -68,11 +68,18 @@ namespace RecognizePagesAndFields.Rul
     			};
     	}
 
+    	/// <summary>
+    	/// Both the panel the ruleset creates and the one in its dialog (Frame) are given their
+    	/// ruleset here. ReadSettings runs first, so the controls hold the ruleset values before
+    	/// the restore point is taken; a later Restore returns to this state.
+    	/// </summary>
     	internal Ruleset Ruleset {
     		get { return RS; }
     		set {
     			RS = value;
     			ReadSettings(true);
+    			RS.CreateRestorePoint();
+    			ReadDCOTypeLists();
     		}
     	}
 
@@ -94,11 +101,7 @@ namespace RecognizePagesAndFields.Rul
     		InitializeComponent();
     		BindSettingsToControls();
 			
-    		// The Ruleset setter runs ReadSettings, so the controls hold the ruleset values before
-    		// the restore point is taken; a later Restore returns to this state.
     		Ruleset = ruleset;
-    		RS.CreateRestorePoint();
-    		ReadDCOTypeLists();
     		bChangeSentToFastDoc = false;
     	}
     	~wpfRSUI()
@@ -371,12 +374,13 @@ namespace RecognizePagesAndFields.Rul
     	internal void SetCurrentSetupDCO(IDCOSetupNode paramCurrentSetupDCO)
     	{
     		// The flag's earlier value is kept and put back so that switching DCOs neither fires
-    		// "Updated" nor resets a pending notification. OnChange runs before oCurrentSetupDCO
-    		// changes, so the controls are written back for the DCO being left, not the one being
-    		// entered.
+    		// "Updated" nor resets a pending notification. OnChange and PreDCOChangeCheck run
+    		// before oCurrentSetupDCO changes, so the controls are written back, and a type with
+    		// recognition off is dropped, for the DCO being left, not the one being entered.
     		bool bTemp = bChangeSentToFastDoc;
     		bChangeSentToFastDoc = true;
     		OnChange(true);
+    		PreDCOChangeCheck();
     		EmptyControlValues();
     		oCurrentSetupDCO = paramCurrentSetupDCO;
     		ReadSettings(false);
