@@ -68,7 +68,8 @@ namespace RecognizePagesAndFields.Rul {
             }
             else if (TheControl is RadioButton) {
 
-                if (RS.AppBool(strKeyName)) {
+                // As for checkboxes, a true bool Alt inverts the stored value.
+                if (RS.AppBool(strKeyName) != (Alt != null && Alt is bool && false != (bool)Alt)) {
                     ((RadioButton)TheControl).IsChecked = true;
                 }
                 else {
