@@ -174,9 +174,11 @@ namespace RecognizePagesAndFields.Rul {
                     bIsUserData = cmb.Text.Length != 0 && cmb.Text != defaultValue;
                 }
                 else {
-                    // The selected index is stored as text; the Alt value mapping is not applied
-                    // here.
-                    RS.AppData<string>(strKeyName, cmb.SelectedIndex.ToString());
+                    // The selected index is stored as text; with an int[] Alt, the value at that
+                    // position is stored instead, which Read maps back to the position.
+                    int iV = cmb.SelectedIndex;
+                    if (Alt is int[] && -1 < iV && iV < ((int[])Alt).Length) { iV = ((int[])Alt)[iV]; }
+                    RS.AppData<string>(strKeyName, iV.ToString());
                 }
 
             }
