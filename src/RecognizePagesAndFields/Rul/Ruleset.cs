@@ -243,6 +243,8 @@ namespace RecognizePagesAndFields.Rul
             string ReturnValue = "";
             // The ID counter restarts at 0 on every call, so repeated calls produce the same ids.
             iUniqueID = 0;
+            // BuildPageRules is skipped when no page types are listed, so the flag is reset here too.
+            bReadZonesUsed = false;
             var settings = Properties.Settings.Default;
 
             // The lists are cleared so that type names from a previous call do not carry over.
