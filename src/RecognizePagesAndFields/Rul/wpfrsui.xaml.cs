@@ -488,8 +488,9 @@ namespace RecognizePagesAndFields.Rul
     		if (chkPageEnabled.IsChecked.Value) {
     			chkReadZones.IsEnabled = true;
     			chkDoOCRS.IsEnabled = true;
-    			chkDoOCRA.IsEnabled = true;
-    			chkSaveTxt.IsEnabled = true;
+    			// OCR/A and Save OCR text still depend on full page OCR.
+    			chkDoOCRA.IsEnabled = chkDoOCRS.IsChecked.Value;
+    			chkSaveTxt.IsEnabled = chkDoOCRS.IsChecked.Value;
     			chkBarcodePage.IsEnabled = true;
     		} else {
     			chkReadZones.IsEnabled = false;
