@@ -517,14 +517,15 @@ namespace RecognizePagesAndFields.Rul
     	}
 
     	private void chkFieldEnabledChanged(object sender, RoutedEventArgs e) {
-    		// The zone radios follow Recognize field; the barcode type list is enabled only when
-    		// the Barcode zone radio is also checked.
+    		// The zone radios follow Recognize field; the barcode type list and the OMR background
+    		// list are enabled only when the Barcode zone or OMR zone radio is also checked.
     		bool bTemp = chkFieldEnabled.IsChecked.Value;
     		rSnapZone.IsEnabled = bTemp;
     		rICRZone.IsEnabled = bTemp;
     		rBarcodeZone.IsEnabled = bTemp;
     		rOMRZone.IsEnabled = bTemp;
     		lbBarcodeZone.IsEnabled = (rBarcodeZone.IsChecked == true ? chkFieldEnabled.IsChecked.Value : false);
+    		cbOMRBackground.IsEnabled = (rOMRZone.IsChecked == true ? chkFieldEnabled.IsChecked.Value : false);
     		SendChangedEventToFastDoc();
     	}
 
