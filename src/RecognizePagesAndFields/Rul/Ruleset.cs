@@ -245,7 +245,6 @@ namespace RecognizePagesAndFields.Rul
             iUniqueID = 0;
             // BuildPageRules is skipped when no page types are listed, so the flag is reset here too.
             bReadZonesUsed = false;
-            var settings = Properties.Settings.Default;
 
             // The lists are cleared so that type names from a previous call do not carry over.
             if (pageTypes != null)
@@ -431,8 +430,6 @@ namespace RecognizePagesAndFields.Rul
                             if (null != oValue && oValue is TDCOLib.IDCOSetupNode)
                             {
                                 TDCOLib.IDCOSetupNode DCO = (oValue as TDCOLib.IDCOSetupNode);
-                                string strDebug = string.Format("name: \"{0}\" object type: \"{1}\"",
-                                    DCO.Name, DCO.ObjectType);
                                 rulesetGUI.SetCurrentSetupDCO(DCO);
                             }
                             else
