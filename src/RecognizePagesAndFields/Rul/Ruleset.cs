@@ -136,8 +136,8 @@ namespace RecognizePagesAndFields.Rul
                         // difference. With the defaults this is 180 + 5 = 185.
                         int iTimeout = iOCRTimeout + iDiff;
                         string sTimeout = iTimeout.ToString();
-                        int iRetryTImeout = iOCRRetryTimeout + iDiff;
-                        string sRetryTimeout = iRetryTImeout.ToString();
+                        int iRetryTimeout = iOCRRetryTimeout + iDiff;
+                        string sRetryTimeout = iRetryTimeout.ToString();
                         // Only {0} (timeout) and {4} (text file disabled) appear in the template.
                         // The other arguments are not emitted.
                         sFuncOCRS = string.Format(sOCRSFunc, sTimeout, iOCRTimeout.ToString(), sRetryTimeout, iOCRRetryTimeout.ToString(), ((false == AppBool(sDoSaveText)) || (false == AppBool(sDoOCRS))));
@@ -208,7 +208,7 @@ namespace RecognizePagesAndFields.Rul
                 string sDoZoneBarcode = "FieldBarcodeZone." + fieldType;
                 string sDoLocateZones = "FieldLocateZone." + fieldType;
                 string sBarTypeField = "BarcodeZoneSel." + fieldType;
-                string sOmrBackgroundType = "FieldOMRBackground." + fieldType;
+                string sOMRBackgroundField = "FieldOMRBackground." + fieldType;
                 sBCType = "";
                 sOMRBackgroundType = "";
                 if (true == AppBool(sDoAnything))
@@ -221,7 +221,7 @@ namespace RecognizePagesAndFields.Rul
                     // in from a previous field type.
                     if (true == AppBool(sDoZoneOMR))
                     {
-                        sOMRBackgroundType = AppString(sOmrBackgroundType);
+                        sOMRBackgroundType = AppString(sOMRBackgroundField);
                     }
                     else
                     {
