@@ -339,7 +339,7 @@ namespace RecognizePagesAndFields.Rul
             {
                 if (oValue is string || oValue == null)
                 {
-                    OnNewMapOnOpen(strName.Substring("DCOMapOpenRule:".Length), oValue == null ? null : oValue as string);
+                    OnNewMapOnOpen(strName.Substring("DCOMapOpenRule:".Length), oValue as string);
                 }
                 return;
             }
@@ -348,7 +348,7 @@ namespace RecognizePagesAndFields.Rul
             {
                 if (oValue is string || oValue == null)
                 {
-                    OnNewMapOnClose(strName.Substring("DCOMapCloseRule:".Length), oValue == null ? null : oValue as string);
+                    OnNewMapOnClose(strName.Substring("DCOMapCloseRule:".Length), oValue as string);
                 }
                 return;
             }
