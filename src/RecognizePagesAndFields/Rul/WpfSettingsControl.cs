@@ -163,7 +163,7 @@ namespace RecognizePagesAndFields.Rul {
                 RadioButton radioButton = (System.Windows.Controls.RadioButton)TheControl;
                 RS.AppData<bool?>(strKeyName, Alt != null && Alt is bool && false != (bool)Alt ? (radioButton.IsChecked == null ? null : (bool?)!radioButton.IsChecked.GetValueOrDefault()) : radioButton.IsChecked);
 
-                bool? bChecked = ((RadioButton)TheControl).IsChecked;
+                bool? bChecked = radioButton.IsChecked;
                 bIsUserData = bChecked.GetValueOrDefault() || (bChecked == null); //include radios when they are checked
             }
             else if (TheControl is ComboBox) {
