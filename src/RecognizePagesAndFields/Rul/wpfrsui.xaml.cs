@@ -237,8 +237,8 @@ namespace RecognizePagesAndFields.Rul
     			return "";
     	}
 
-    	public bool IsCurrentDCOLevel(int isItMe) {
-    		return oCurrentSetupDCO != null && oCurrentSetupDCO.ObjectType == isItMe;
+    	public bool IsCurrentDCOLevel(int dcoLevel) {
+    		return oCurrentSetupDCO != null && oCurrentSetupDCO.ObjectType == dcoLevel;
     	}
 
     	private void EnablePageSettingsBasedOnLevel() {
@@ -628,8 +628,8 @@ namespace RecognizePagesAndFields.Rul
     		// While the combo box is filled, the selection changes it causes are kept from
     		// counting as user edits.
     		bOMRLoading = true;
-    		ComboBox lb = (ComboBox)sender;
-    		lb.ItemsSource = OMRBackgroundTypes;
+    		ComboBox cmb = (ComboBox)sender;
+    		cmb.ItemsSource = OMRBackgroundTypes;
     		bOMRLoading = false;
     	}
     	private void OMRTypes_SelectionChanged(object sender, SelectionChangedEventArgs e) {
